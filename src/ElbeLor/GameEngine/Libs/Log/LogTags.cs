@@ -1,0 +1,7 @@
+namespace ElbeLor.GameEngine.Libs.Log
+{
+    public static class LogTags
+    {
+        public const string GENERAL = "GENERAL";
+    }
+}
