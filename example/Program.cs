@@ -14,6 +14,7 @@ public static class Program
     public static void Main(string[] args)
     {
         Host.Start(args.Length > 0 ? args[0] : "LogoScene");
+        Engine.Run(2f);
         string line;
         while ((line = Console.ReadLine()) != null)
         {
@@ -107,8 +108,8 @@ public static class Host
             region.letter = Resources.Load<GameObject>("Prefabs/Letter");
             region.rewardCoin = Resources.Load<GameObject>("Prefabs/RewardCoin");
             region.topCoinImg = ui.topCoinImg;
-            region.topPrizeBtn = MakeButton("TopPrizeBtn", uiCanvas, -280, -560, () => { });
-            region.topPrizeBtn.AddComponent<Animator>();
+            region.topPrizeBtn = Make("TopPrizeBtn", uiCanvas, typeof(Image), typeof(Animator));
+            Place(region.topPrizeBtn, -280, -560);
             region.canvas = gameCanvas;
             region.camera = Camera.main;
 
@@ -159,10 +160,18 @@ public static class Host
     /// </summary>
     public static void Command(string line)
     {
+        if (Perform(line))
+        {
+            Engine.Run(2f);
+        }
+    }
+
+    public static bool Perform(string line)
+    {
         string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0)
         {
-            return;
+            return false;
         }
         switch (words[0])
         {
@@ -189,9 +198,9 @@ public static class Host
                 break;
             default:
                 Console.WriteLine("commands: click NAME, key escape, tap, drag A B C, wait S, screen");
-                return;
+                return false;
         }
-        Engine.Run(2f);
+        return true;
     }
 
     /// <summary>

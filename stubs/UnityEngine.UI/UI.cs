@@ -27,7 +27,10 @@ namespace UnityEngine.UI
 
     public void SetNativeSize()
     {
-      rectTransform.sizeDelta = new Vector2(sprite.rect.width, sprite.rect.height);
+      if (sprite != null)
+      {
+        rectTransform.sizeDelta = new Vector2(sprite.rect.width, sprite.rect.height);
+      }
     }
   }
 

@@ -309,6 +309,7 @@ namespace ElbeLor.Pelnoro.Core
         public void CreateNew()
         {
             Debug.Log("CreateNew");
+            foundExtraWords.Clear();
             //init hint count
             hintCount.Clear();
             foreach (string answer in levelData.Answers)
