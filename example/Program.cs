@@ -179,6 +179,10 @@ public static class Host
                 Click(words[1]);
                 break;
             case "key":
+                if (words.Length < 2 || words[1] != "escape")
+                {
+                    goto default;
+                }
                 Input.PressKey(KeyCode.Escape);
                 break;
             case "tap":

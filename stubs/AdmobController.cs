@@ -14,6 +14,7 @@ public class AdmobController : MonoBehaviour
   void Awake()
   {
     instance = this;
+    Debug.Log("[ad] SDK manager started");
   }
 
   public bool ShowLevelWinInterstitial(bool force)

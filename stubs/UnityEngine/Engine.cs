@@ -187,7 +187,7 @@ namespace UnityEngine
       }
       foreach (MonoBehaviour b in behaviours)
       {
-        if (!b.started && b == (Object)b)
+        if (!b.started && !b.destroyed)
         {
           b.started = true;
           Call(b, "Start", null);
@@ -195,7 +195,7 @@ namespace UnityEngine
       }
       foreach (MonoBehaviour b in behaviours)
       {
-        if (b == (Object)b && b.enabled && b.gameObject.activeInHierarchy)
+        if (!b.destroyed && b.enabled && b.gameObject.activeInHierarchy)
         {
           Call(b, "Update", null);
         }
@@ -299,7 +299,7 @@ namespace UnityEngine
       {
         waking.Add(c);
       }
-      else if (!c.awoken && c.gameObject.activeInHierarchy && c == (Object)c)
+      else if (!c.awoken && c.gameObject.activeInHierarchy && !c.destroyed)
       {
         c.awoken = true;
         Call(c, "Awake", null);
@@ -431,7 +431,6 @@ namespace UnityEngine
     {
       GameObject copy = new GameObject(original.name);
       copy.tag = original.tag;
-      copy.kept = false;
       copy.SetActive(original.activeSelf);
       copies[original] = copy;
       copies[original.transform] = copy.transform;

@@ -32,6 +32,7 @@ namespace ElbeLor.Pelnoro.Core
             musicSource = go.AddComponent<AudioSource>();
             musicSource.loop = true;
             effectSource = go.AddComponent<AudioSource>();
+            Debug.Log("audio loaded");
         }
 
         public void PlayAudioEffect(string name)
