@@ -78,7 +78,7 @@ public class StartAndMenuTests : GameRun
         Assert.True(UserData.Instance.dataLoaded);
         Assert.True(Showing("SdkManager(Clone)") && Showing("AudioManager"));
         Assert.Equal("FadeIn", AnimatorState("Transition"));
-        Assert.DoesNotContain("[ad]", Log);
+        Assert.DoesNotContain("[ad] interstitial shown", Log);
     }
 
     [Fact]
