@@ -389,8 +389,8 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Deep copy of the object and its children: the serialized fields (public or
-    /// [SerializeField]) are copied, and references into the copied tree point at the copies.
+    /// Deep copy of the object and its children: the public fields, which Unity serializes, are
+    /// copied, and references into the copied tree point at the copies.
     /// </summary>
     internal static GameObject Clone(GameObject original, Transform parent)
     {
@@ -402,18 +402,15 @@ namespace UnityEngine
         {
           for (Type t = pair.Key.GetType(); t != typeof(Component); t = t.BaseType)
           {
-            foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
             {
-              if (f.IsPublic || f.IsDefined(typeof(SerializeField), false))
+              object value = f.GetValue(pair.Key);
+              Object mapped;
+              if (value is Object && copies.TryGetValue((Object)value, out mapped))
               {
-                object value = f.GetValue(pair.Key);
-                Object mapped;
-                if (value is Object && copies.TryGetValue((Object)value, out mapped))
-                {
-                  value = mapped;
-                }
-                f.SetValue(pair.Value, value);
+                value = mapped;
               }
+              f.SetValue(pair.Value, value);
             }
           }
         }

@@ -239,11 +239,6 @@ namespace UnityEngine
     {
       return owner.GetComponent<T>();
     }
-
-    public T GetComponentInChildren<T>()
-    {
-      return owner.GetComponentInChildren<T>();
-    }
   }
 
   public class Behaviour : Component
@@ -293,7 +288,6 @@ namespace UnityEngine
     public Transform parent
     {
       get { return parentTransform; }
-      set { SetParent(value); }
     }
 
     /// <summary>

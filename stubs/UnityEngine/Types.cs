@@ -10,11 +10,6 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-  [AttributeUsage(AttributeTargets.Field)]
-  public sealed class SerializeField : Attribute
-  {
-  }
-
   public struct Vector2
   {
     public float x;
@@ -53,10 +48,6 @@ namespace UnityEngine
       this.x = x;
       this.y = y;
       this.z = z;
-    }
-
-    public Vector3(float x, float y) : this(x, y, 0)
-    {
     }
 
     public static Vector3 zero
