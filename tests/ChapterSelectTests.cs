@@ -14,16 +14,6 @@ public class ChapterSelectTests : GameRun
         Play("LogoScene", "click Play", "click BtnChapter", "wait 1");
     }
 
-    static Button ButtonAt(string path)
-    {
-        return GameObject.Find("ChapterRoot").transform.Find(path).GetComponent<Button>();
-    }
-
-    static bool LevelShown(int level)
-    {
-        return GameObject.Find(level.ToString() + "/" + level) != null || Showing(level.ToString());
-    }
-
     [Fact]
     public void TheChapterButtonOpensTheChapterSelectThroughTheSwitchScene()
     {

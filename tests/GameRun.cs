@@ -96,12 +96,6 @@ public abstract class GameRun : IDisposable
         return GameObject.Find(name).GetComponent<Text>().text;
     }
 
-    protected static string SpriteAt(string parent, int child)
-    {
-        Image image = GameObject.Find(parent).transform.GetChild(child).GetComponent<Image>();
-        return image.sprite.name;
-    }
-
     protected static string AnimatorState(string tag)
     {
         return GameObject.FindGameObjectWithTag(tag).GetComponent<Animator>().state;

@@ -303,11 +303,16 @@ namespace UnityEngine
       {
         c.awoken = true;
         Call(c, "Awake", null);
-        if (!(c is Behaviour) || ((Behaviour)c).enabled)
+        if (!(c is Behaviour) || IsEnabled(c))
         {
           Call(c, "OnEnable", null);
         }
       }
+    }
+
+    static bool IsEnabled(Component c)
+    {
+      return c is Behaviour && ((Behaviour)c).enabled;
     }
 
     internal static void ChangeActivity(GameObject go, bool active)
@@ -320,12 +325,12 @@ namespace UnityEngine
           {
             Awaken(c);
           }
-          else if (c is Behaviour && ((Behaviour)c).enabled)
+          else if (IsEnabled(c))
           {
             Call(c, "OnEnable", null);
           }
         }
-        else if (c.awoken && c is Behaviour && ((Behaviour)c).enabled)
+        else if (c.awoken && IsEnabled(c))
         {
           Call(c, "OnDisable", null);
         }
@@ -379,7 +384,7 @@ namespace UnityEngine
     {
       if (c.awoken)
       {
-        if (active && c is Behaviour && ((Behaviour)c).enabled)
+        if (active && IsEnabled(c))
         {
           Call(c, "OnDisable", null);
         }
@@ -487,11 +492,7 @@ namespace UnityEngine
       }
       try
       {
-        object result = method.Invoke(target, method.GetParameters().Length == 0 ? null : new object[] { value });
-        if (result is IEnumerator && target is MonoBehaviour)
-        {
-          StartCoroutine((MonoBehaviour)target, (IEnumerator)result);
-        }
+        method.Invoke(target, method.GetParameters().Length == 0 ? null : new object[] { value });
       }
       catch (TargetInvocationException e)
       {
