@@ -132,7 +132,6 @@ public class ChapterController : MonoBehaviour
       else if(i == UserData.Instance.GetService().Chapter - 1)
       {
         chapterSelectorList.Add(Instantiate(Resources.Load<GameObject>("Prefabs/UI/Widgets/SelectChapterCurrent")));
-        chapterSelectorList[i] = Instantiate(Resources.Load<GameObject>("Prefabs/UI/Widgets/SelectChapterCurrent")) as GameObject;
         Text text = chapterSelectorList[i].transform.Find("ProgressText").gameObject.GetComponent<Text>();
         // Levels before the current one count as done, e.g. position 5 of 12 shows "4/12".
         text.text = (GetChapterLevel(i) - 1) + "/" + Config.Instance.ChapterInfo[i];
@@ -188,6 +187,13 @@ public class ChapterController : MonoBehaviour
     GameObject viewPort = GameObject.FindGameObjectWithTag("ChapterViewPort");
     int levelNum = Config.Instance.ChapterInfo[chapter];
 
+    // A collapse still sliding is cleared now, so its ClearList can't reach the chapter opened next.
+    if(IsInvoking("ClearList"))
+    {
+      CancelInvoke("ClearList");
+      ClearList();
+    }
+
     //if the level has been selected, just hide the level list now
     if(chapter == currChapter)
     {
@@ -196,11 +202,12 @@ public class ChapterController : MonoBehaviour
       for(int i = 0; i < levelSelectorList.Count; ++i)
       {
         StartCoroutine(MoveListItem(i, false));
-        // The delay scales with this frame's time, about 0.21 s at 60 fps. ClearList runs at the
-        // same delay, and until then currChapter still names this chapter.
-        Destroy(levelSelectorList[i], Time.deltaTime * 90.0f / 7.0f);
+        // The slide steps on fixed updates, so the delay is 90/7 fixed steps, about 0.26 s, past
+        // its end at any frame rate. ClearList runs at the same delay, and until then currChapter
+        // still names this chapter.
+        Destroy(levelSelectorList[i], Time.fixedDeltaTime * 90.0f / 7.0f);
       }
-      Invoke("ClearList", Time.deltaTime * 90.0f / 7.0f);
+      Invoke("ClearList", Time.fixedDeltaTime * 90.0f / 7.0f);
     }
     else
     {
@@ -295,9 +302,11 @@ public class ChapterController : MonoBehaviour
   /// </summary>
   private IEnumerator MoveListItem(int index, bool upOrDown)
   {
-    Vector3 pos = levelSelectorList[index].transform.localPosition;
+    // The item is held, as the list may be cleared and refilled before the slide ends.
+    GameObject item = levelSelectorList[index];
+    Vector3 pos = item.transform.localPosition;
     float t = 0.0f;
-    float posY = levelSelectorList[index].transform.localPosition.y;
+    float posY = item.transform.localPosition.y;
     float y = posY;
     float destY;
     bool moved = false;
@@ -318,7 +327,7 @@ public class ChapterController : MonoBehaviour
         moved = true;
       }
       pos.y = Mathf.Lerp(posY, destY, t);
-      levelSelectorList[index].transform.localPosition = new Vector3(pos.x, pos.y, pos.z);
+      item.transform.localPosition = new Vector3(pos.x, pos.y, pos.z);
       // t reaches 1 after about 1/7 second of accumulated frame time.
       t += 7.0f * Time.deltaTime;
       yield return new WaitForFixedUpdate();

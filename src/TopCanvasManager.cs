@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using ElbeLor.Pelnoro.Core;
 using UnityEngine.UI;
@@ -5,7 +6,8 @@ using ElbeLor.Pelnoro.Core.UI;
 
 public class TopCanvasManager : MonoBehaviour {
 
-    GameObject reward;
+    // The coins in flight. Every flight takes 0.6 s, so they land in the order they started.
+    Queue<GameObject> rewards = new Queue<GameObject>();
 
     public GameObject rewardCoin;
 
@@ -30,7 +32,8 @@ public class TopCanvasManager : MonoBehaviour {
     /// </summary>
     public void ShowRewardCoin(Vector3 startPos, Vector3 targetPos, float tm, int rewardNum)
     {
-        reward = Instantiate(rewardCoin);
+        GameObject reward = Instantiate(rewardCoin);
+        rewards.Enqueue(reward);
 
         reward.transform.SetParent(gameObject.transform);
 
@@ -56,7 +59,7 @@ public class TopCanvasManager : MonoBehaviour {
 
         AudioManager.Instance.PlayAudioEffect("coins");
 
-		Destroy(reward);
+		Destroy(rewards.Dequeue());
     }
 
 }

@@ -53,6 +53,7 @@ public class ChapterSelectTests : GameRun
     public void AChapterButtonOpensItsLevelsClosesTheOtherAndClosesItselfOnASecondClick()
     {
         Transform root = GameObject.Find("ChapterRoot").transform;
+        float height = ((RectTransform)GameObject.FindGameObjectWithTag("ChapterViewPort").transform).sizeDelta.y;
         Host.Command("click 0");
         Assert.Null(root.GetChild(1).Find("3"));
         Assert.NotNull(root.GetChild(0).Find("1"));
@@ -61,6 +62,16 @@ public class ChapterSelectTests : GameRun
         Host.Command("click 0");
         Assert.Null(root.GetChild(0).Find("1"));
         Assert.Equal(122, ((RectTransform)root.GetChild(0)).sizeDelta.y);
+
+        // Another chapter clicked while one still closes opens in full.
+        Host.Command("click 1");
+        Host.Perform("click 1");
+        Engine.Frame();
+        Host.Command("click 0");
+        Assert.NotNull(root.GetChild(0).Find("1"));
+        Assert.Equal(122 + 2 * 90, ((RectTransform)root.GetChild(0)).sizeDelta.y);
+        Assert.Equal(122, ((RectTransform)root.GetChild(1)).sizeDelta.y);
+        Assert.Equal(height, ((RectTransform)GameObject.FindGameObjectWithTag("ChapterViewPort").transform).sizeDelta.y);
     }
 
     [Fact]

@@ -120,6 +120,19 @@ public class PlayLevelTests : GameRun
     }
 
     [Fact]
+    public void TwoCoinFlightsAtOnceEachPayAndGo()
+    {
+        Saved(4, 2);
+        Play("LogoScene", "click Play");
+        // RAT's R pays, and the hint lands on ART's R, the next coin cell, before that coin is in.
+        Host.Perform("drag R A T");
+        Engine.Frame();
+        Host.Command("click BtnHint");
+        Assert.Equal(100 + 2 - 25 + 2, Coins);
+        Assert.False(Showing("RewardCoin(Clone)"));
+    }
+
+    [Fact]
     public void ProgressIsRestoredOnTheNextStart()
     {
         Play("LogoScene", "click Play", "drag C A T", "click BtnHint");
@@ -151,6 +164,15 @@ public class PlayLevelTests : GameRun
     }
 
     [Fact]
+    public void AnExtraWordOfAnEarlierLevelIsNewInALaterFreshOne()
+    {
+        Play("LogoScene", "click Play", "drag A T", "drag C A T", "drag A C T", "tap",
+             "drag D O G", "drag G O D", "tap", "drag T E A", "drag E A T", "tap", "drag A T");
+        Assert.Equal(4, Record.CurrentLevel);
+        Assert.Equal(new[] { "AT" }, Record.FoundExtraWords);
+    }
+
+    [Fact]
     public void WinningAChapterShowsItsDialogAndTheBonusIsCreditedAfterTheTap()
     {
         Saved(2, 1);
@@ -167,6 +189,15 @@ public class PlayLevelTests : GameRun
         Assert.Equal(coins + Config.Instance.ChapterReward, Coins);
         Assert.Equal(3, Record.CurrentLevel);
         Assert.Equal(2, Record.CurrentChapter);
+
+        // Two bonus flights at once: each lands, pays and goes.
+        ChapterWinDlg.Instance.ShowGiveBonus();
+        ChapterWinDlg.Instance.ShowGiveBonus();
+        Engine.Run(1f);
+        Assert.Equal(coins + 3 * Config.Instance.ChapterReward, Coins);
+        Assert.False(Showing("RewardCoin(Clone)"));
+
+        coins += 2 * Config.Instance.ChapterReward;
         NewProcess();
         UserData.Instance.Load();
         Assert.Equal(coins + Config.Instance.ChapterReward, Record.Coin);

@@ -275,6 +275,16 @@ namespace UnityEngine
     {
       Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, due = Engine.time + time, repeat = repeatRate });
     }
+
+    public bool IsInvoking(string methodName)
+    {
+      return Engine.invokes.Exists(i => i.owner == this && i.method == methodName);
+    }
+
+    public void CancelInvoke(string methodName)
+    {
+      Engine.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
+    }
   }
 
   public class Transform : Component

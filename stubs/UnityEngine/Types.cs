@@ -165,6 +165,11 @@ namespace UnityEngine
     {
       get { return 1f / 60f; }
     }
+
+    public static float fixedDeltaTime
+    {
+      get { return 0.02f; }
+    }
   }
 
   public static class Debug

@@ -50,7 +50,7 @@ namespace ElbeLor.Pelnoro.Core
 				if(asyncGameScene.progress == 0.9f){
 
 					gameSceneLoaded = true;
-                    asyncMainScene.allowSceneActivation = true;
+                    asyncGameScene.allowSceneActivation = true;
 					Debug.Log("Game Scene Loaded");
 				}
 

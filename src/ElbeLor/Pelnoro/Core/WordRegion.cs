@@ -42,7 +42,8 @@ namespace ElbeLor.Pelnoro.Core
         int cellRow;
         int cellCol;
 
-        GameObject reward;
+        // The coins in flight. Every flight takes 0.6 s, so they land in the order they started.
+        Queue<GameObject> rewards = new Queue<GameObject>();
         Dictionary<string, List<Cell>> answerInfo = new Dictionary<string, List<Cell>>();
 
         Dictionary<string, int> hintCount = new Dictionary<string, int>();
@@ -764,7 +765,8 @@ namespace ElbeLor.Pelnoro.Core
 
         void doRewardCoin(int rewardNum, Cell cell)
         {
-            reward = Instantiate(rewardCoin);
+            GameObject reward = Instantiate(rewardCoin);
+            rewards.Enqueue(reward);
             reward.transform.SetParent(canvas.transform, false);
 
             var pos = Camera.main.WorldToScreenPoint(topCoinImg.transform.position);
@@ -791,7 +793,7 @@ namespace ElbeLor.Pelnoro.Core
 
         /// <summary>
         /// Coins are credited only when the fly animation finishes, and iTween passes the amount
-        /// through "oncompleteparams". The shared reward field holds only the latest coin object.
+        /// through "oncompleteparams". The coin that lands is the first one still in flight.
         /// </summary>
         void rewardCoinFLyEnd(int num)
         {
@@ -799,7 +801,7 @@ namespace ElbeLor.Pelnoro.Core
             UserData.Instance.GetService().Coin += num;
             GameUIController.Instance.SetCoin(UserData.Instance.GetService().Coin);
             AudioManager.Instance.PlayAudioEffect("coins");
-            Destroy(reward);
+            Destroy(rewards.Dequeue());
         }
 
         void ShowCheer()      //combo
