@@ -26,13 +26,13 @@ public class GameCanvasManager : MonoBehaviour {
 		GameLogic.Instance.LoadLevel(UserData.Instance.GetService().CurrentLevel);
 		GameObject go = GameObject.FindGameObjectWithTag ("Transition");
 		go.GetComponent<Transition> ().PlayFadeInAnim ();
-		GameLogic.Instance.tapToContinyeEnabled = false;
+		GameLogic.Instance.tapToContinueEnabled = false;
 	}
 
 	void Update () {
 		// Input is ignored unless touch is enabled or a win is waiting for a tap, so Escape does
 		// nothing while play input is locked.
-		if (!GameLogic.Instance.touchEnabled && !GameLogic.Instance.tapToContinyeEnabled) {
+		if (!GameLogic.Instance.touchEnabled && !GameLogic.Instance.tapToContinueEnabled) {
 				return;
 		}
 		if (Input.GetKeyDown(KeyCode.Escape) == true) {
@@ -44,7 +44,7 @@ public class GameCanvasManager : MonoBehaviour {
 		if (Input.GetMouseButtonDown (0)) {
 			Debug.Log("mouse down");
 
-			if(GameLogic.Instance.tapToContinyeEnabled){
+			if(GameLogic.Instance.tapToContinueEnabled){
 				AudioManager.Instance.PlayAudioEffect("button_click");
 				if(GameLogic.Instance.winType == "Level") {
 					Debug.Log("next level");

@@ -15,7 +15,7 @@ namespace ElbeLor.Pelnoro.Core
         }
 
         public bool touchEnabled;
-        public bool tapToContinyeEnabled;
+        public bool tapToContinueEnabled;
         // "Level" or "Chapter": what the last win finished.
         public string winType;
 
@@ -53,7 +53,7 @@ namespace ElbeLor.Pelnoro.Core
             DialogController.Instance.ShowDialog(winType == "Chapter" ? "ChapterWinDlg" : "GameWinDlg");
 
             UserData.Instance.Save();
-            tapToContinyeEnabled = true;
+            tapToContinueEnabled = true;
         }
 
         /// <summary>
@@ -66,7 +66,7 @@ namespace ElbeLor.Pelnoro.Core
             user.CurrentChapter = LevelManager.Instance.GetChapter(user.CurrentLevel);
             UserData.Instance.Save();
 
-            tapToContinyeEnabled = false;
+            tapToContinueEnabled = false;
             WordRegion.Instance.Clear();
             LoadLevel(user.CurrentLevel);
         }
