@@ -28,14 +28,14 @@ public class GameLoader : MonoBehaviour {
 			if(async.progress == 0.9f){
 				progressBar.value = 1;
 				progressText.text = "100%";
-				StartCoroutine(gotoFarm());
+				StartCoroutine(gotoMainScene());
 			}
 			LogManager.Debug (LogTags.GENERAL, "progress" + async.progress);
 			yield return null;
 		}
 	}
 
-	IEnumerator gotoFarm(){
+	IEnumerator gotoMainScene(){
 		// The full bar stays visible for 0.4 s before the main scene activates.
 		yield return new WaitForSeconds(0.4f);
         async.allowSceneActivation = true;
