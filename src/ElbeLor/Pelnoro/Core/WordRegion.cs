@@ -516,9 +516,9 @@ namespace ElbeLor.Pelnoro.Core
 
             Vector2 anchor = textPreview.transform.position;
 
-            Vector2 localPatchPreview;
-            RectTransformUtility.ScreenPointToLocalPointInRectangle(canvas.transform as RectTransform, anchor, canvas.GetComponent<Camera>(), out localPatchPreview);
-            extraWordObject.transform.localPosition = localPatchPreview;
+            Vector2 localPoint;
+            RectTransformUtility.ScreenPointToLocalPointInRectangle(canvas.transform as RectTransform, anchor, canvas.GetComponent<Camera>(), out localPoint);
+            extraWordObject.transform.localPosition = localPoint;
 
             iTween.MoveTo(extraWordObject, iTween.Hash(
                     "position", endPos,
@@ -776,9 +776,9 @@ namespace ElbeLor.Pelnoro.Core
 
             Vector2 anchor = cell.letter.transform.position;
 
-            Vector2 localPatchPreview;
-            RectTransformUtility.ScreenPointToLocalPointInRectangle(canvas.transform as RectTransform, anchor, canvas.GetComponent<Camera>(), out localPatchPreview);
-            reward.transform.localPosition = localPatchPreview;
+            Vector2 localPoint;
+            RectTransformUtility.ScreenPointToLocalPointInRectangle(canvas.transform as RectTransform, anchor, canvas.GetComponent<Camera>(), out localPoint);
+            reward.transform.localPosition = localPoint;
 
             iTween.MoveTo(reward, iTween.Hash(
                     "position", endPos,
