@@ -12,7 +12,6 @@ public class ChapterSceneCanvasManager : MonoBehaviour
 	void Start()
 	{
 		Debug.Log("ChapterSceneCanvasManager start");
-		GameObject gameCanvas = GameObject.FindGameObjectWithTag("GameCanvas");
 		GameObject transition = GameObject.FindGameObjectWithTag("Transition");
 		transition.GetComponent<Transition>().PlayFadeInAnim();
 	}

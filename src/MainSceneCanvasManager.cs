@@ -47,7 +47,7 @@ public class MainSceneCanvasManager : MonoBehaviour
         {
             // Start and MainSceneUIController find the transition by tag, so one must exist before
             // they run.
-            GameObject prefab = Instantiate(Resources.Load("Prefabs/SceneTransition")) as GameObject;
+            Instantiate(Resources.Load("Prefabs/SceneTransition"));
         }
 
         if (GlobalVariables.fromScene != "LogoScene")

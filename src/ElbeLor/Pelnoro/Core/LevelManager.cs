@@ -57,7 +57,7 @@ namespace ElbeLor.Pelnoro.Core
         public LevelData ReadLevelData(int level){
             Debug.Log("Read Level Data" + level);
             string levelDataFile = "Levels/Level_"+ level;
-            TextAsset LevelDataJson = (TextAsset)Resources.Load(levelDataFile) as TextAsset;
+            TextAsset LevelDataJson = Resources.Load(levelDataFile) as TextAsset;
             Debug.Log("levelDataFile " + levelDataFile);
             levelData = JsonUtility.FromJson<LevelData>(LevelDataJson.text);  
 
