@@ -80,8 +80,6 @@ namespace ElbeLor.Pelnoro.Core
 
             RectTransform rectTransform = (RectTransform)transform;
 
-            int cellGap = 6;
-
             // The per-cell size is worked out both ways, leaving a gap around every cell and at
             // both edges, and the smaller of the two is used so the grid fits. Example: width 600,
             // 5 columns, gap 6 gives (600 - 36) / 5 = 112.8.
@@ -274,10 +272,6 @@ namespace ElbeLor.Pelnoro.Core
             {
                 filledWords = new List<string>(UserData.Instance.GetService().FilledWords);
             }
-            if (UserData.Instance.GetService().FilledWords != null)
-            {
-                filledWords = new List<string>(UserData.Instance.GetService().FilledWords);
-            }
             if (UserData.Instance.GetService().FoundExtraWords != null)
             {
                 foundExtraWords = new List<string>(UserData.Instance.GetService().FoundExtraWords);
@@ -289,10 +283,7 @@ namespace ElbeLor.Pelnoro.Core
                 // offset zero.
                 if (UserData.Instance.GetService().HintCount.Count > 0)
                 {
-                    foreach (KeyValuePair<string, int> kvp in UserData.Instance.GetService().HintCount)
-                    {
-                        hintCount = new Dictionary<string, int>(UserData.Instance.GetService().HintCount);
-                    }
+                    hintCount = new Dictionary<string, int>(UserData.Instance.GetService().HintCount);
                 }
                 else
                 {
